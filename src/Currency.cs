@@ -1,0 +1,58 @@
+/*
+ * Formats coin amounts either as full en-US numbers with thousands separators or as short
+ * two-decimal values with a K, M, B or T suffix.
+ */
+using System.Globalization;
+
+public class Currency
+{
+    public static string ConvertToString(int val)
+    {
+        CultureInfo cul = CultureInfo.CreateSpecificCulture("en-US");
+        // N0 gives whole numbers with commas; for example, 1234567 becomes 1,234,567.
+        string temp = val.ToString("N0", cul);
+        return temp;
+    }
+
+    public static string ConvertToString(long val)
+    {
+        CultureInfo cul = CultureInfo.CreateSpecificCulture("en-US");
+        string temp = val.ToString("N0", cul);
+        return temp;
+    }
+
+    public static string ConvertToString(ulong val)
+    {
+        CultureInfo cul = CultureInfo.CreateSpecificCulture("en-US");
+        string temp = val.ToString("N0", cul);
+        return temp;
+    }
+
+    public static string ConvertToShort(double val)
+    {
+        // The suffix is picked from the length of val's text. For example, 2500000 has 7
+        // characters, so it prints 2.50M, and 500 prints 0.50K. A length of 16 or more returns an
+        // empty string.
+        int temp = val.ToString().Length;
+        string tempStr = string.Empty;
+
+        if (temp >= 1 && temp < 7)
+        {
+            tempStr = string.Format("{0:0.00}", (val / 1000)) + "K";
+        }
+        else if (temp >= 7 && temp < 10)
+        {
+            tempStr = string.Format("{0:0.00}", (val / 1000 / 1000)) + "M";
+        }
+        else if (temp >= 10 && temp < 13)
+        {
+            tempStr = string.Format("{0:0.00}", (val / 1000 / 1000 / 1000)) + "B";
+        }
+        else if (temp >= 13 && temp < 16)
+        {
+            tempStr = string.Format("{0:0.00}", (val / 1000 / 1000 / 1000 / 1000)) + "T";
+        }
+
+        return tempStr;
+    }
+}
