@@ -122,7 +122,7 @@ public class Ads : MonoBehaviour
         {
             case ShowResult.Finished:
                 Mission.FreeVideo();
-                User.GetVipLevelUp(POINT_TYPE.AD);
+                User.GetVipLevelUp((int)POINT_TYPE.AD);
 
                 System.Random rand = new System.Random();
                 // Next(1, 101) returns 1 to 100 inclusive, so each branch below covers exactly its

@@ -12,8 +12,8 @@ public class BotSystem : MonoBehaviour
     private int[] betLineValue;
     int winType;
 
-    private int[] botLv30;
-    private int[] botLv100;
+    public static readonly int[] botLv30 = new int[] { 14, 15, 16, 22, 23, 24 };
+    public static readonly int[] botLv100 = new int[] { 8, 9, 10, 31, 32, 33 };
 
     private float nextCreateBot;
     private int botSearchCount = 5;
@@ -31,9 +31,6 @@ public class BotSystem : MonoBehaviour
         spinTime = new double[4];
         betAmount = new int[4];
         betLineValue = new int[4];
-
-        botLv30 = new int[] { 14, 15, 16, 22, 23, 24 };
-        botLv100 = new int[] { 8, 9, 10, 31, 32, 33 };
     }
 
     void Start()

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using TMPro;
 using System;
+using System.IO;
 
 public class GM : MonoBehaviour
 {
@@ -94,6 +95,33 @@ public class GM : MonoBehaviour
 
     void Start()
     {
+        // Saved data is loaded when present, else created.
+        if (File.Exists(Application.persistentDataPath + "/user.bin")) User.LoadData();
+        else User.SaveData();
+        if (File.Exists(Application.persistentDataPath + "/bot.bin")) Bot.LoadData();
+        else NewBots();
+        if (User.missionQuest.Count == 0) Mission.mission.GetNewMission();
+
+        isLastPlayDate = true;
+        SceneManager.LoadScene((int)SceneID.LOBBY);
+    }
+
+    // The bots' first stats: BotSystem's botLv100 and botLv30 bots at 100 and 30 and over, the others under 30.
+    void NewBots()
+    {
+        System.Random rand = new System.Random();
+        for (int i = 0; i < Bot.name.Length; i++)
+        {
+            if (Array.IndexOf(BotSystem.botLv100, i) != -1) Bot.level[i] = rand.Next(100, 200);
+            else if (Array.IndexOf(BotSystem.botLv30, i) != -1) Bot.level[i] = rand.Next(30, 100);
+            else Bot.level[i] = rand.Next(1, 30);
+            Bot.coin[i] = (ulong)(Bot.level[i] * rand.Next(50, 100)) * 10000;
+            Bot.expNext[i] = User.GetExp(Bot.level[i]);
+            Bot.vipLevel[i] = 1;
+            Bot.vipNextPoint[i] = 1000;
+            Bot.guestProfile[i] = rand.Next(0, botProfileImgs.Length);
+        }
+        Bot.SaveData();
     }
 
     void FixedUpdate()
@@ -178,7 +206,7 @@ public class GM : MonoBehaviour
         #endregion
     }
 
-    public static void IncreaseRolling(TMP_Text coinText, ulong coinVal, float time)
+    public static void IncreaseRolling(TMP_Text coinText, ulong coinVal, float time = 50f)
     {
         if (!isIncrease)
         {
@@ -198,9 +226,9 @@ public class GM : MonoBehaviour
         }
     }
 
-    public static void DecreaseRolling(TMP_Text coinText, ulong coinVal, float time)
+    public static void DecreaseRolling(TMP_Text coinText, ulong coinVal, float time = 50f)
     {
-        if (User.coin <= coinVal) return;
+        if (User.coin < coinVal) return;
         if (!isDecrease)
         {
             incCoinVal = (ulong)Math.Ceiling(coinVal / time);
@@ -249,7 +277,7 @@ public class GM : MonoBehaviour
         else nwCoinText.text = Currency.ConvertToString(nwCoin);
     }
 
-    public static void ExpRolling(Image img, float gauge, float time)
+    public static void ExpRolling(Image img, float gauge, float time = 50f)
     {
         if (isExpRoll)
         {

@@ -217,7 +217,7 @@ public class Mission : MonoBehaviour
             GM.stage.addCoinList.Add((ulong)User.missionReward[missionName]);
         }
         mission.notiMissionDescText.text = completeDesc[missionName];
-        mission.notiMissionBnsText.text = Currency.ConvertToString((double)User.missionReward[missionName]);
+        mission.notiMissionBnsText.text = Currency.ConvertToString(User.missionReward[missionName]);
         if (!mission.notiMissionPanel.activeSelf)
             mission.notiMissionPanel.SetActive(true);
         if (User.missionComplete.Count == 4) showRewardNoti.Add("all");
@@ -226,7 +226,7 @@ public class Mission : MonoBehaviour
     static void RewardAllComplete()
     {
         mission.notiMissionDescText.text = allCompleteDescryption;
-        mission.notiMissionBnsText.text = Currency.ConvertToString((double)50000);
+        mission.notiMissionBnsText.text = Currency.ConvertToString(50000);
         mission.isMissionNotiBusy = true;
         if (!mission.notiMissionPanel.activeSelf)
             mission.notiMissionPanel.SetActive(true);
@@ -239,7 +239,7 @@ public class Mission : MonoBehaviour
         for (int i = 0; i < 4; i++)
         {
             bool checkOverlap = false;
-            int questRand = rand.Next(0, 7);
+            int questRand = rand.Next(0, 8);
             int rewardRand = rand.Next(0, 4);
             if (User.missionQuest.Count == 0)
             {
@@ -323,7 +323,7 @@ public class Mission : MonoBehaviour
             {
                 mission.completePanel[i].SetActive(true);
             }
-            mission.rewardText[i].text = Currency.ConvertToString((double)User.missionReward[key]);
+            mission.rewardText[i].text = Currency.ConvertToString(User.missionReward[key]);
             i++;
         }
 

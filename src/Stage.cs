@@ -26,7 +26,7 @@ public class Stage : MonoBehaviour {
 
 	[Space(20)]
 	[HeaderAttribute("FreeSpin Count")]
-	public int[] freeSpinsCount;
+	public int[] freeSpinsCount = new int[] { 10, 15, 20 };
 
 	[HideInInspector]
 	public bool isWait = false;
@@ -666,11 +666,11 @@ public class Stage : MonoBehaviour {
 	}
 	void MonoPolyResultSpinWheelSound()
 	{
-		GM.slot.sound.PlaySound(eSounds.MP_SPIN);
+		GM.slot.sound.PlaySound((int)eSounds.MP_SPIN);
 	}
 	public void MonoPolyCollectReward()
 	{
-		GM.slot.sound.PlaySound(eSounds.REWARDPOPER);
+		GM.slot.sound.PlaySound((int)eSounds.REWARDPOPER);
 		GM._stageUi.myRank.text = "-";
 		GM._stageUi.myReward.text = "0";
 		for (int i = 0; i < 4; i++)
@@ -902,6 +902,7 @@ public class Stage : MonoBehaviour {
 		{
 			Mission.mission.notiLevelUpPanel.SetActive(true);
 		}
+		Mission.mission.isLevelUpNotiBusy = true;
 
 		float fillAmount = (float)User.exp / (float)User.expNext;
 		GM.ExpRolling(GM._stageUi.lvGauge, fillAmount);
