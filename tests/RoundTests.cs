@@ -11,7 +11,7 @@ public class RoundTests
     static Stage EndRound(Stage stage, ulong player, ulong bot)
     {
         for (int i = 1; i < 4; i++) stage.bs.DeleteBot(i);
-        stage.bs.botAccum[0] = bot;
+        stage.bs.botAccum = new ulong[] { bot, 0, 0, 0 };
         stage.playerAccum = player;
         stage.totalAccum = player + bot;
         stage.isWait = false;
@@ -42,14 +42,14 @@ public class RoundTests
         Assert.Equal(new[] { bot, "200,000", "200,000" }, new[] { Row(1, "Name_Txt"), Row(1, "Pts_Txt"), Row(1, "Reward_Txt") });
         Assert.Equal(botCoin + 200000, Bot.coin[stage.bs.botIdx[0]]);
 
-        Play.Do("wait 3");
+        Play.Do("wait 4.5");
 
         Assert.False(GM._stageUi.rewardResult.activeSelf);
         Assert.All(GM.slot.reels, r => Assert.False(r.GetComponent<SlotReel>().isTurning));
         Assert.Equal(1000000UL - 20000 + 500000 + GM.slot.LineWins(Outcome(), out bool _) + User.likeBonus, User.coin);
         Assert.True(stage.isWait);
         Assert.Equal("Waiting...", GM._stageUi.totalReward.text);
-        Assert.Equal("3", GM._stageUi.gameTime[2].text);
+        Assert.Equal(new[] { "2", "9" }, new[] { GM._stageUi.gameTime[2].text, GM._stageUi.gameTime[3].text });
     }
 
     static int[,] Outcome()

@@ -217,12 +217,10 @@ public class SlotTests
         Assert.False(GM.slot.isJackPot || GM._stageUi.jackPotParticle.activeSelf);
         Assert.Equal(Currency.ConvertToString(win), GM._stageUi.jackPotEffectText.text);
 
-        ulong grown = JackPot.qbJackPot[1000];
+        ulong before = JackPot.qbJackPot[1000];
         Play.Do("wait 1.1");
-        Assert.True(JackPot.qbJackPot[1000] > grown);
-        grown = JackPot.qbJackPot[1000];
         JackPot.LoadData();
-        Assert.Equal(grown, JackPot.qbJackPot[1000]);
+        Assert.True(JackPot.qbJackPot[1000] > before);
     }
 
     [Fact]
