@@ -117,7 +117,7 @@ public static class Program
             foreach (Component c in go.GetComponents<Component>())
             {
                 string shown = (c as Text)?.text ?? (c as TMP_Text)?.text;
-                if (!string.IsNullOrEmpty(shown)) text.AppendLine(Path(go.transform) + ": " + shown.Replace("\n", " / "));
+                if (!string.IsNullOrEmpty(shown)) text.AppendLine(Engine.Path(go.transform) + ": " + shown.Replace("\n", " / "));
             }
         }
         SlotReel[] reels = Engine.Objects.Select(o => o.GetComponent<SlotReel>()).Where(r => r != null).ToArray();
@@ -130,10 +130,5 @@ public static class Program
             }
         }
         return text.ToString();
-    }
-
-    static string Path(Transform t)
-    {
-        return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
     }
 }

@@ -4,6 +4,7 @@
  * they show.
  */
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using I2.MiniGames;
 using TMPro;
@@ -12,11 +13,13 @@ using UnityEngine.UI;
 
 public static class Scenes
 {
+    public static IEnumerable<string> Stages => GM.rewardStages.Concat(GM.monopolyStages).Concat(GM.jackpotStages);
+
     public static void Register()
     {
         Engine.scenes[(int)SceneID.START] = StartScene;
         Engine.scenes[(int)SceneID.LOBBY] = LobbyScene;
-        foreach (string stage in GM.rewardStages.Concat(GM.monopolyStages).Concat(GM.jackpotStages))
+        foreach (string stage in Stages)
         {
             Engine.scenes[(int)Enum.Parse(typeof(SceneID), stage)] = () => StageScene(stage);
         }
@@ -104,6 +107,10 @@ public static class Scenes
         LobbyUI ui = root.AddComponent<LobbyUI>();
         ui.coinTxt = Tmp("Coin", root);
         ui.addCoin = AddCoinPrefab();
+        foreach (string stage in Stages)
+        {
+            Txt(stage, root, stage + ": x1 x10 x100");
+        }
     }
 
     static void StageScene(string stageName)

@@ -102,7 +102,7 @@ namespace UnityEngine
             if (activeSelf == value) return;
             bool was = activeInHierarchy;
             activeSelf = value;
-            if (!Engine.loading && transform.root.gameObject.inScene) Engine.Log((value ? "shown: " : "hidden: ") + name);
+            if (!Engine.loading && transform.root.gameObject.inScene) Engine.Log((value ? "shown: " : "hidden: ") + Engine.Path(transform));
             Engine.Changed(this, was);
         }
 
@@ -335,6 +335,11 @@ namespace UnityEngine
         {
             go.inScene = false;
             return go;
+        }
+
+        public static string Path(Transform t)
+        {
+            return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
         }
 
         public static void Log(string line)

@@ -7,8 +7,6 @@ using static GameMath.MathType;
 // Jobs 17 and 18: missions, their notices and rewards, and the level-up notice.
 public class MissionTests
 {
-    static readonly int[][] Loss = Play.Grid(new[] { 1, 2, 3, 4, 5 }, new[] { 6, 7, 8, 1, 2 }, new[] { 3, 4, 5, 6, 7 });
-    static readonly int[][] Scatter = Play.Grid(new[] { 9, 2, 3, 4, 9 }, new[] { 6, 7, 8, 1, 2 }, new[] { 3, 4, 9, 6, 7 });
 
     static void Quests(int count, params string[] kinds)
     {
@@ -32,7 +30,7 @@ public class MissionTests
         Play.Spin();
         Play.Do("key Space");
         Play.Do("wait 3");
-        Play.Table(NormalMath, Scatter);
+        Play.Table(NormalMath, Play.Scatter);
         Play.Spin();
         Play.Do("click Stage.Btn_PlayerLike 0");
         Play.Do("click Ads.Btn_ShowAds");
@@ -45,7 +43,7 @@ public class MissionTests
     public void ACompletedMissionShowsItsNoticeAndPaysItsReward()
     {
         Play.Enter("Thor", 1000000);
-        Play.Table(NormalMath, Loss);
+        Play.Table(NormalMath, Play.Loss);
         Quests(1, "spin", "like", "bigWin", "freeVideo");
         Play.Spin();
         Play.Do("wait 2");
@@ -65,7 +63,7 @@ public class MissionTests
         Stage stage = Play.Enter("Monkey", 1000000);
         Quests(1, "spin", "like", "winCount", "freeVideo");
         User.missionComplete.AddRange(new[] { "like", "winCount", "freeVideo" });
-        Play.Table(NormalMath, Loss);
+        Play.Table(NormalMath, Play.Loss);
         Play.Spin();
         Play.Do("wait 1.5");
         Play.Do("click MissionNotiClose.Close");
@@ -110,7 +108,7 @@ public class MissionTests
     public void ALevelUpShowsItsNoticeAndPaysItsBonus()
     {
         Play.Enter("Triple7", 1000000);
-        Play.Table(NormalMath, Loss);
+        Play.Table(NormalMath, Play.Loss);
         User.exp = 90;
         Play.Spin();
         Play.Do("wait 1");
@@ -129,7 +127,7 @@ public class MissionTests
     public void TheLevelUpNoticeWaitsWhileBothNoticesAreBusy()
     {
         Stage stage = Play.Enter("Triple7", 1000000);
-        Play.Table(NormalMath, Loss);
+        Play.Table(NormalMath, Play.Loss);
         Mission.mission.isLevelUpNotiBusy = Mission.mission.isMissionNotiBusy = true;
         Mission.mission.notiMissionPanel.SetActive(true);
         User.exp = 95;

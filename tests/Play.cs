@@ -12,6 +12,10 @@ using UnityEngine.SceneManagement;
 // Starts the game as the start does and plays it through its commands.
 static class Play
 {
+    public static readonly int[][] Small = Grid(new[] { 1, 2, 3, 4, 5 }, new[] { 0, 0, 0, 6, 7 }, new[] { 2, 3, 4, 5, 6 });
+    public static readonly int[][] Loss = Grid(new[] { 1, 2, 3, 4, 5 }, new[] { 6, 7, 8, 1, 2 }, new[] { 3, 4, 5, 6, 7 });
+    public static readonly int[][] Scatter = Grid(new[] { 9, 2, 3, 4, 9 }, new[] { 6, 7, 8, 1, 2 }, new[] { 3, 4, 9, 6, 7 });
+
     static Dictionary<FieldInfo, object> launch;
 
     static object Copy(object value)

@@ -10,7 +10,7 @@ public class RulesTests
     public void ABetOfAllTheCoinsIsTakenAndLeavesZero()
     {
         Play.Enter("Triple7", 20000);
-        Play.Table(NormalMath, Play.Grid(new[] { 1, 2, 3, 4, 5 }, new[] { 6, 7, 8, 1, 2 }, new[] { 3, 4, 5, 6, 7 }));
+        Play.Table(NormalMath, Play.Loss);
         Play.Spin();
 
         Assert.Equal(0UL, User.coin);

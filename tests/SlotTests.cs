@@ -6,9 +6,6 @@ using static GameMath.MathType;
 // Jobs 5 to 12: spinning the slot, its bets, its wins and its effects; then the win rules.
 public class SlotTests
 {
-    static readonly int[][] Small = Play.Grid(new[] { 1, 2, 3, 4, 5 }, new[] { 0, 0, 0, 6, 7 }, new[] { 2, 3, 4, 5, 6 });
-    static readonly int[][] Loss = Play.Grid(new[] { 1, 2, 3, 4, 5 }, new[] { 6, 7, 8, 1, 2 }, new[] { 3, 4, 5, 6, 7 });
-    static readonly int[][] Scatter = Play.Grid(new[] { 9, 2, 3, 4, 9 }, new[] { 6, 7, 8, 1, 2 }, new[] { 3, 4, 9, 6, 7 });
 
     static int[] Column(int reel)
     {
@@ -30,7 +27,7 @@ public class SlotTests
     public void SpinTakesTheBetShowsTheDrawnOutcomeAndPaysItsLines()
     {
         Stage stage = Play.Enter("Triple7", 1000000);
-        Play.Table(NormalMath, Small);
+        Play.Table(NormalMath, Play.Small);
         Missions("spin", "winCount");
         stage.isWait = false;
         stage.isPlay = true;
@@ -59,7 +56,7 @@ public class SlotTests
     public void SpaceWhileTheReelsTurnStopsThemAllOnTheOutcome()
     {
         Play.Enter("Thor");
-        Play.Table(NormalMath, Small);
+        Play.Table(NormalMath, Play.Small);
         Play.Do("key Space");
         Play.Do("wait 0.3");
         Assert.True(GM._stageUi.stopBtn.activeSelf);
@@ -77,7 +74,7 @@ public class SlotTests
     public void HoldingSpaceAutospinsUntilSpaceOrTheCoinsRunShort()
     {
         Play.Enter("Monkey", 1000000);
-        Play.Table(NormalMath, Loss);
+        Play.Table(NormalMath, Play.Loss);
         Play.Do("hold Space 1.5");
         Assert.True(GM.slot.isAutoSpin);
         Assert.True(GM._stageUi.autoStopBtn.activeSelf);
@@ -103,7 +100,7 @@ public class SlotTests
     public void LongPressOnTheSpinButtonStartsAutospin()
     {
         Play.Enter("Blazing7");
-        Play.Table(NormalMath, Loss);
+        Play.Table(NormalMath, Play.Loss);
         Play.Do("click LongPressEventTrigger.OnPointerDown");
         Assert.True(GM._stageUi.autoTouch.activeSelf);
         Play.Do("wait 1.2");
@@ -179,8 +176,8 @@ public class SlotTests
     public void ThreeScattersGiveFreeSpinsWithoutBetsAndTheirTotal()
     {
         Stage stage = Play.Enter("Blazing7", 1000000);
-        Play.Table(NormalMath, Scatter);
-        Play.Table(FreeSpinMath, Small);
+        Play.Table(NormalMath, Play.Scatter);
+        Play.Table(FreeSpinMath, Play.Small);
         Missions("freeSpin");
         Play.Spin();
         Assert.True(GM._stageUi.freeSpinEffect.activeSelf);
@@ -229,13 +226,13 @@ public class SlotTests
         Play.Enter("Triple7");
         Slot slot = GM.slot;
         bool five;
-        Assert.Equal(2000UL, slot.LineWins(Play.Cells(Small), out five));
+        Assert.Equal(2000UL, slot.LineWins(Play.Cells(Play.Small), out five));
         Assert.False(five);
         Assert.Equal(0UL, slot.LineWins(Play.Cells(Play.Grid(new[] { 1, 2, 3, 4, 5 }, new[] { 6, 0, 0, 0, 0 }, new[] { 2, 3, 4, 5, 6 })), out five));
         Assert.Equal(20000UL, slot.LineWins(Play.Cells(Play.Grid(new[] { 1, 2, 3, 4, 5 }, new[] { 0, 0, 0, 0, 0 }, new[] { 2, 3, 4, 5, 6 })), out five));
         Assert.True(five);
         Assert.Equal(0UL, slot.LineWins(Play.Cells(Play.Grid(new[] { 1, 2, 3, 4, 5 }, new[] { 9, 9, 9, 9, 9 }, new[] { 2, 3, 4, 5, 6 })), out five));
-        Assert.Equal(3, slot.Scatters(Play.Cells(Scatter)));
+        Assert.Equal(3, slot.Scatters(Play.Cells(Play.Scatter)));
     }
 
     [Fact]
@@ -248,7 +245,7 @@ public class SlotTests
     [Fact]
     public void EveryStageForcesEachSpecialResultFromItsOwnTable()
     {
-        foreach (string name in GM.rewardStages.Concat(GM.monopolyStages).Concat(GM.jackpotStages))
+        foreach (string name in Scenes.Stages)
         {
             Stage stage = Play.Enter(name);
             stage.epicWinEnabler = true;
@@ -266,7 +263,7 @@ public class SlotTests
     public void ReelsThatStandWhileTheRoundResultShowsWaitForItsClose()
     {
         Stage stage = Play.Enter("Triple7", 1000000);
-        Play.Table(NormalMath, Small);
+        Play.Table(NormalMath, Play.Small);
         Play.Do("key Space");
         GM._stageUi.rewardResult.SetActive(true);
         Play.Do("wait 2.5");
