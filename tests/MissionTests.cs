@@ -113,7 +113,7 @@ public class MissionTests
         Play.Spin();
         Play.Do("wait 1");
 
-        Assert.True(Mission.mission.notiLevelUpPanel.activeSelf);
+        Assert.True(Mission.mission.notiLevelUpPanel.activeSelf && Mission.mission.isLevelUpNotiBusy);
         Assert.Equal(new[] { "2", "5,000", "5 pts" }, new[] { Mission.mission.notiLevelText.text, Mission.mission.notiLevelBnsText.text, Mission.mission.notiLevelVipText.text });
         Assert.Equal("2", GM._stageUi.lvTxt.text);
         Assert.Equal(5, User.vipPoint);
