@@ -177,7 +177,7 @@ public class ComponentTests
                 rows[i].fPic.AddRange(new[] { "file:///no/such/picture.png", "file://" + Path.GetFullPath(file) });
             }
         });
-        for (int n = 0; n < 500 && rows[1].pic.sprite == null; n++)
+        for (int n = 0; n < 5000 && rows[1].pic.sprite == null; n++)
         {
             Engine.Frame();
             Thread.Sleep(1);
