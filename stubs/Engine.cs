@@ -207,12 +207,6 @@ namespace UnityEngine
         public Vector3 localScale = new Vector3(1, 1, 1);
 
         public Transform root => parent == null ? this : parent.root;
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
 
         // Finds a child by name, or a descendant by a path such as "Coin/CoinTxt"; inactive ones too.
         public Transform Find(string n)

@@ -58,7 +58,6 @@ namespace UnityEngine
     {
         public int width;
         public int height;
-        internal byte[] data;
 
         public Texture2D(int width, int height)
         {
@@ -66,10 +65,9 @@ namespace UnityEngine
             this.height = height;
         }
 
-        // Takes the image's bytes and, for a PNG, the size from its header.
+        // Takes the size of a PNG image from its header.
         internal bool LoadImage(byte[] bytes)
         {
-            data = bytes;
             if (bytes.Length < 24 || bytes[1] != 'P' || bytes[2] != 'N' || bytes[3] != 'G') return false;
             width = (bytes[16] << 24) | (bytes[17] << 16) | (bytes[18] << 8) | bytes[19];
             height = (bytes[20] << 24) | (bytes[21] << 16) | (bytes[22] << 8) | bytes[23];
