@@ -391,7 +391,7 @@ namespace UnityEngine
                 else if (Ready(co)) Step(co);
             }
             DG.Tweening.DOTween.Update(frameTime);
-            foreach (Animation anim in objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Animation>()).ToList())
+            foreach (Animation anim in Objects.SelectMany(o => o.components.OfType<Animation>()).ToList())
             {
                 anim.Advance(frameTime);
             }
@@ -428,7 +428,7 @@ namespace UnityEngine
         // Live behaviours get Start before their first FixedUpdate or Update.
         static List<MonoBehaviour> Live()
         {
-            List<MonoBehaviour> live = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+            List<MonoBehaviour> live = Objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
             foreach (MonoBehaviour b in live.Where(b => !b.started && b.awoken && b.enabled))
             {
                 b.started = true;
