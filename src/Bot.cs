@@ -135,7 +135,7 @@ public class Bot
         string path = Application.persistentDataPath + "/bot.bin";
         BinaryFormatter formatter = new BinaryFormatter();
         formatter.Binder = new BotDataBinder();
-        FileStream stream = new FileStream(path, FileMode.Open);
+        using FileStream stream = new FileStream(path, FileMode.Open);
 
         if (stream != null)
         {

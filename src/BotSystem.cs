@@ -223,7 +223,7 @@ public class BotSystem : MonoBehaviour
                     botSearchCount = 5;
                     while (true)
                     {
-                        searchIdx = botLv30[rand.Next(0, 5)];
+                        searchIdx = botLv30[rand.Next(0, 6)];
                         if (System.Array.IndexOf(botIdx, searchIdx) == -1)
                         {
                             break;
@@ -247,7 +247,7 @@ public class BotSystem : MonoBehaviour
                     botSearchCount = 5;
                     while (true)
                     {
-                        searchIdx = botLv100[rand.Next(0, 5)];
+                        searchIdx = botLv100[rand.Next(0, 6)];
                         if (System.Array.IndexOf(botIdx, searchIdx) == -1)
                         {
                             break;
@@ -277,7 +277,7 @@ public class BotSystem : MonoBehaviour
         }
         else
         {
-            playMunja = rand.Next(0, 1);
+            playMunja = rand.Next(0, 2);
         }
         if (playMunja == 0)
         {
@@ -316,7 +316,7 @@ public class BotSystem : MonoBehaviour
     private void BotSpin(int idx)
     {
         // 금액이 다 떨어진 Bot은 강제퇴장.
-        if (Bot.coin[botIdx[idx]] <= 100000)
+        if (Bot.coin[botIdx[idx]] <= (ulong)(100000 * GM.stageMultiply))
         {
             // 해당 슬롯을 제외한 stage에서는 강제퇴장.
             if (GM.slot.name == "TrebleDia" && GM.slot.name == "QuickBeat")
@@ -346,7 +346,7 @@ public class BotSystem : MonoBehaviour
         // 플레이 횟수를 체크하여 퇴장 시키기.
         for (int i = 0; i < 4; i++)
         {
-            if (playType[i] == "count")
+            if (i == idx && playType[i] == "count")
             {
                 playCount[i] -= 1;
                 if (playCount[i] <= 0)
@@ -405,31 +405,31 @@ public class BotSystem : MonoBehaviour
         {
             betLineValue[idx] = 1000 * GM.stageMultiply;
             betAmount[idx] = lines * betLineValue[idx];
-            Bot.coin[botIdx[idx]] -= (ulong)(lines * 1000 * GM.stageMultiply);
+            Bot.coin[botIdx[idx]] -= (ulong)betAmount[idx];
         }
         else if (rand_num > 70 && rand_num <= 80)
         {
             betLineValue[idx] = 2000 * GM.stageMultiply;
             betAmount[idx] = lines * betLineValue[idx];
-            Bot.coin[botIdx[idx]] -= (ulong)(lines * 1000 * GM.stageMultiply);
+            Bot.coin[botIdx[idx]] -= (ulong)betAmount[idx];
         }
         else if (rand_num > 80 && rand_num <= 90)
         {
             betLineValue[idx] = 3000 * GM.stageMultiply;
             betAmount[idx] = lines * betLineValue[idx];
-            Bot.coin[botIdx[idx]] -= (ulong)(lines * 1000 * GM.stageMultiply);
+            Bot.coin[botIdx[idx]] -= (ulong)betAmount[idx];
         }
         else if (rand_num > 90 && rand_num <= 95)
         {
             betLineValue[idx] = 4000 * GM.stageMultiply;
             betAmount[idx] = lines * betLineValue[idx];
-            Bot.coin[botIdx[idx]] -= (ulong)(lines * 1000 * GM.stageMultiply);
+            Bot.coin[botIdx[idx]] -= (ulong)betAmount[idx];
         }
         else if (rand_num > 95 && rand_num <= 100)
         {
             betLineValue[idx] = 5000 * GM.stageMultiply;
             betAmount[idx] = lines * betLineValue[idx];
-            Bot.coin[botIdx[idx]] -= (ulong)(lines * 1000 * GM.stageMultiply);
+            Bot.coin[botIdx[idx]] -= (ulong)betAmount[idx];
         }
 
         // 누적 금액 체크 레벨업.

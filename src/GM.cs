@@ -142,7 +142,7 @@ public class GM : MonoBehaviour
         }
         if (isDecrease)
         {
-            beforeCoinVal -= incCoinVal;
+            beforeCoinVal -= Math.Min(incCoinVal, beforeCoinVal);
             if (beforeCoinVal <= User.coin)
             {
                 isDecrease = false;

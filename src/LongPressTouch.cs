@@ -49,7 +49,7 @@ public class LongPressTouch : MonoBehaviour
 					else if(!newTouch && !longPressDetected)
                     {
 						newTouch = true;
-						bUpdate = false;
+						bUpdate = true;
 						touchTime = Time.time;
 					}
 

@@ -103,7 +103,7 @@ public class Mission : MonoBehaviour
             showRewardTick -= 0.02f;
             if (showRewardTick <= 0f)
             {
-                if (mission.isLevelUpNotiBusy || mission.isMissionNotiBusy || GM.slot.isBigWin || GM.slot.isMegaWin || GM.slot.isEpicWin || GM.slot.isFiveofakind)
+                if (mission.isLevelUpNotiBusy || mission.isMissionNotiBusy || (GM.slot != null && (GM.slot.isBigWin || GM.slot.isMegaWin || GM.slot.isEpicWin || GM.slot.isFiveofakind)))
                 {
                     showRewardTick = 1f;
                     return;
@@ -230,7 +230,7 @@ public class Mission : MonoBehaviour
         mission.isMissionNotiBusy = true;
         if (!mission.notiMissionPanel.activeSelf)
             mission.notiMissionPanel.SetActive(true);
-        GM.stage.isMissionBtnBlink = true;
+        if (GM.stage != null) GM.stage.isMissionBtnBlink = true;
     }
 
     public void GetNewMission()
@@ -240,7 +240,7 @@ public class Mission : MonoBehaviour
         {
             bool checkOverlap = false;
             int questRand = rand.Next(0, 8);
-            int rewardRand = rand.Next(0, 4);
+            int rewardRand = rand.Next(0, 5);
             if (User.missionQuest.Count == 0)
             {
                 User.missionQuest.Add(missionName[questRand], GetMissionCount(questRand, rewardRand));
@@ -355,8 +355,11 @@ public class Mission : MonoBehaviour
 
     public void Btn_RewardOkay()
     {
-        GM.stage.isMissionBtnBlink = false;
-        GM.stage.missionBtnObj.GetComponent<Image>().sprite = GM.stage.missionBtnNormal;
+        if (GM.stage != null)
+        {
+            GM.stage.isMissionBtnBlink = false;
+            GM.stage.missionBtnObj.GetComponent<Image>().sprite = GM.stage.missionBtnNormal;
+        }
         if (rewardPanel.activeSelf) rewardPanel.SetActive(false);
         if (GM.lobby != null)
         {

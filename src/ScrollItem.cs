@@ -20,6 +20,7 @@ public class ScrollItem : MonoBehaviour {
 	[HideInInspector] public List<string> fId_ex = new List<string>();
 	[HideInInspector] public List<string> fName = new List<string>();
 	[HideInInspector] public List<string> fPic = new List<string>();
+	Sprite loadedSprite;
 
 	private void OnEnable() {
 
@@ -40,7 +41,18 @@ public class ScrollItem : MonoBehaviour {
 		{
 			www.LoadImageIntoTexture(tex);
 			Sprite newSprite = Sprite.Create(tex, new Rect(0, 0, 80, 80), Vector2.zero);
+			if (loadedSprite != null)
+			{
+				Destroy(loadedSprite.texture);
+				Destroy(loadedSprite);
+			}
+			loadedSprite = newSprite;
 			pic.GetComponent<Image>().sprite = newSprite;
 		}
+		else
+		{
+			Destroy(tex);
+		}
+		www.Dispose();
 	}
 }

@@ -399,6 +399,7 @@ public class Stage : MonoBehaviour {
 				Sprite sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
 				GM._stageUi.playersPic[idx].sprite = sprite;
 			}
+			www.Dispose();
 		}
 		else
 		{
@@ -503,7 +504,7 @@ public class Stage : MonoBehaviour {
 	public void RewardRank()
 	{
 		Dictionary<string, ulong> dic = new Dictionary<string, ulong>();
-		dic.Add("Player", playerAccum);
+		dic.Add(User.name, playerAccum);
 		for (int i = 0; i < 4; i++)
 		{
 			if (bs.botIdx[i] <= -1)	continue;
@@ -536,7 +537,7 @@ public class Stage : MonoBehaviour {
 	{
 		if (GM._stageUi.autoTouch.activeSelf)	GM._stageUi.autoTouch.SetActive(false);
 		Dictionary<string, ulong> dic = new Dictionary<string, ulong>();
-		dic.Add("Player", playerAccum);
+		dic.Add(User.name, playerAccum);
 		for (int i = 0; i < 4; i++)
 		{
 			if (bs.botIdx[i] <= -1)	continue;
@@ -606,9 +607,16 @@ public class Stage : MonoBehaviour {
 	public void MonoPolyGameOver()
 	{
 		if (GM._stageUi.autoTouch.activeSelf)	GM._stageUi.autoTouch.SetActive(false);
+		/* An empty pot has no winner to draw: the next wait starts */
+		if (totalAccum == 0)
+		{
+			monopolyWinnerName = string.Empty;
+			MonoPolyClose();
+			return;
+		}
 
 		Dictionary<string, ulong> dic = new Dictionary<string, ulong>();
-		dic.Add("Player", playerAccum);
+		dic.Add(User.name, playerAccum);
 		for (int i = 0; i < 4; i++)
 		{
 			if (bs.botIdx[i] == -1)		continue;
@@ -864,19 +872,19 @@ public class Stage : MonoBehaviour {
 
 	void LikeNumKey()
 	{
-		if (Input.GetKeyDown(KeyCode.Keypad1) || (Input.GetKeyDown(KeyCode.Alpha1) && playersLikeOn[0]))
+		if ((Input.GetKeyDown(KeyCode.Keypad1) || Input.GetKeyDown(KeyCode.Alpha1)) && playersLikeOn[0])
 		{
 			Btn_PlayerLike(0);
 		}
-		if (Input.GetKeyDown(KeyCode.Keypad2) || (Input.GetKeyDown(KeyCode.Alpha2) && playersLikeOn[1]))
+		if ((Input.GetKeyDown(KeyCode.Keypad2) || Input.GetKeyDown(KeyCode.Alpha2)) && playersLikeOn[1])
 		{
 			Btn_PlayerLike(1);
 		}
-		if (Input.GetKeyDown(KeyCode.Keypad3) || (Input.GetKeyDown(KeyCode.Alpha3) && playersLikeOn[2]))
+		if ((Input.GetKeyDown(KeyCode.Keypad3) || Input.GetKeyDown(KeyCode.Alpha3)) && playersLikeOn[2])
 		{
 			Btn_PlayerLike(2);
 		}
-		if (Input.GetKeyDown(KeyCode.Keypad4) || (Input.GetKeyDown(KeyCode.Alpha4) && playersLikeOn[3]))
+		if ((Input.GetKeyDown(KeyCode.Keypad4) || Input.GetKeyDown(KeyCode.Alpha4)) && playersLikeOn[3])
 		{
 			Btn_PlayerLike(3);
 		}

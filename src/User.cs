@@ -154,7 +154,7 @@ public class User
         string path = Application.persistentDataPath + "/user.bin";
         BinaryFormatter f = new BinaryFormatter();
         f.Binder = new UserDataBinder();
-        FileStream data = new FileStream(path, FileMode.Open);
+        using FileStream data = new FileStream(path, FileMode.Open);
 
         if (data != null && data.Length > 0)
         {

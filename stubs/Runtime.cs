@@ -378,7 +378,7 @@ namespace UnityEngine
     }
 
     // Fetches a URL: a local file or a server.
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient client = new HttpClient();
         readonly Task<byte[]> download;
@@ -418,6 +418,11 @@ namespace UnityEngine
         public void LoadImageIntoTexture(Texture2D tex)
         {
             if (download.IsCompletedSuccessfully) tex.LoadImage(download.Result);
+        }
+
+        // The download holds no native resources here.
+        public void Dispose()
+        {
         }
     }
 

@@ -186,5 +186,15 @@ public class ComponentTests
         Assert.Equal(new[] { "Ann", "Bo" }, rows.Select(r => r.indexText.text));
         Assert.Equal(3, rows[1].pic.sprite.texture.width);
         Assert.Null(rows[0].pic.sprite);
+
+        Sprite first = rows[1].pic.sprite;
+        rows[1].gameObject.SetActive(false);
+        rows[1].gameObject.SetActive(true);
+        for (int n = 0; n < 5000 && rows[1].pic.sprite == first; n++)
+        {
+            Engine.Frame();
+            Thread.Sleep(1);
+        }
+        Assert.True(first == null && first.texture == null);
     }
 }

@@ -88,6 +88,29 @@ public class MissionTests
     }
 
     [Fact]
+    public void AllFourDoneInTheLobbyAreCollectedThere()
+    {
+        Play.Boot();
+        Quests(1, "spin", "like", "winCount", "freeVideo");
+        User.missionComplete.AddRange(new[] { "spin", "like", "winCount" });
+        Play.Do("click Ads.Btn_ShowAds");
+        Play.Do("wait 1.5");
+        Play.Do("click MissionNotiClose.Close");
+        Play.Do("wait 1.5");
+        Assert.Equal("50,000", Mission.mission.notiMissionBnsText.text);
+
+        Play.Do("click Mission.Btn_OpenMission");
+        Play.Do("click Mission.Btn_MissionCollect");
+        ulong coin = User.coin;
+        Play.Do("click Mission.Btn_RewardOkay");
+        Play.Do("wait 1");
+
+        Assert.Equal(coin + 50000, User.coin);
+        Assert.Equal(4, User.missionQuest.Count);
+        Assert.DoesNotContain(Engine.log, l => l.StartsWith("exception"));
+    }
+
+    [Fact]
     public void NewMissionsAreFourDifferentKindsOfAllEight()
     {
         Play.Boot();

@@ -67,6 +67,7 @@ public class RoundTests
     public void PointsRankThePlayersAndTheRewardsFollowTheRanks()
     {
         Stage stage = Play.Enter("Triple7");
+        User.name = "Ann";
         stage.bs.CreateNewBot(1);
         stage.bs.botAccum[0] = 500;
         stage.bs.botAccum[1] = 50000;
@@ -77,6 +78,7 @@ public class RoundTests
         stage.totalAccum = 100000;
         stage.RewardGameOver();
         Assert.Equal(new[] { "50,000", "20,000", "500" }, new[] { Row(0, "Reward_Txt"), Row(1, "Reward_Txt"), Row(2, "Reward_Txt") });
+        Assert.Equal("Ann", Row(1, "Name_Txt"));
         Assert.Equal(20000UL, stage.rewardCoins);
     }
 
@@ -111,13 +113,33 @@ public class RoundTests
     }
 
     [Fact]
+    public void AMonopolyRoundWithAnEmptyPotDrawsNoWinnerAndWaitsAgain()
+    {
+        Stage stage = EndRound(Play.Enter("Monkey"), 0, 0);
+        ulong coin = User.coin;
+        Play.Do("wait 0.1");
+
+        Assert.False(GM._stageUi.rewardResult.activeSelf || GM._stageUi.mpResult.activeSelf);
+        Assert.True(stage.isWait);
+        Assert.Equal(coin, User.coin);
+        Assert.DoesNotContain(Engine.log, l => l.StartsWith("exception"));
+    }
+
+    [Fact]
     public void AShareUnderFivePercentGetsNoSliceOfTheWheel()
     {
-        Stage stage = EndRound(Play.Enter("Blazing7"), 20000, 980000);
+        EndRound(Play.Enter("Blazing7"), 980000, 20000);
+        User.name = "Ann";
+        ulong coin = User.coin;
         Play.Do("wait 3.2");
         Assert.Equal("0%", GM._stageUi.playersPanel[1].transform.Find("Percent").GetComponent<Text>().text);
         Assert.False(GM._stageUi.playersWheel[1].activeSelf);
-        Assert.Contains("wheel lands on " + Bot.name[stage.bs.botIdx[0]], Engine.log);
+        Assert.Contains("wheel lands on Ann", Engine.log);
+
+        Play.Do("click Stage.MonoPolyCollectReward");
+        Play.Do("click MonoPolyResultClose.Close");
+        Play.Do("wait 1");
+        Assert.Equal(coin + 1000000, User.coin);
     }
 
     [Fact]
@@ -157,6 +179,7 @@ public class RoundTests
         int bot = stage.bs.botIdx[0];
         int received = Bot.receiveLike[bot];
         stage.isWait = stage.isPlay = false;
+        Play.Do("key Keypad1");
         stage.playersLikeOn[0] = true;
         stage.bs.StartCoroutine(stage.LikeRoutine(0, 2));
         Assert.True(GM._stageUi.playersWin[0].transform.Find("Big").gameObject.activeSelf);
@@ -186,6 +209,16 @@ public class RoundTests
             stage.bs.CreateNewBot(0);
             Assert.InRange(Bot.level[stage.bs.botIdx[0]], min, max);
         }
+    }
+
+    [Fact]
+    public void ABotShortOfTheRoomsHighestBetStopsBetting()
+    {
+        Stage stage = Play.Enter("Thor", 100000000, 10);
+        int bot = stage.bs.botIdx[0];
+        Bot.coin[bot] = 100001;
+        Play.Do("wait 3");
+        Assert.Equal(100001UL, Bot.coin[bot]);
     }
 
     [Fact]

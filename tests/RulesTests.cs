@@ -35,6 +35,11 @@ public class RulesTests
         GM.ExpRolling(GM._stageUi.lvGauge, 0.5f);
         Play.Do("wait 1.1");
         Assert.Equal(0.5f, GM._stageUi.lvGauge.fillAmount);
+
+        User.coin = 99;
+        GM.DecreaseRolling(GM._stageUi.coinTxt, 99);
+        Play.Do("wait 1.1");
+        Assert.Equal("0", GM._stageUi.coinTxt.text);
     }
 
     [Fact]
