@@ -179,7 +179,6 @@ public class RoundTests
         int bot = stage.bs.botIdx[0];
         int received = Bot.receiveLike[bot];
         stage.isWait = stage.isPlay = false;
-        Play.Do("key Keypad1");
         stage.playersLikeOn[0] = true;
         stage.bs.StartCoroutine(stage.LikeRoutine(0, 2));
         Assert.True(GM._stageUi.playersWin[0].transform.Find("Big").gameObject.activeSelf);
