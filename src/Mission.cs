@@ -316,8 +316,8 @@ public class Mission : MonoBehaviour
         foreach (string key in User.missionQuest.Keys)
         {
             mission.todoText[i].text = defaultDesc[key];
-            string totalCount = (User.missionQuest[key] >= 100000) ? Currency.ConvertToShort((double)User.missionQuest[key]) : User.missionQuest[key].ToString();
-            string progressCount = (User.missionPlay[key] >= 10000) ? Currency.ConvertToShort((double)User.missionPlay[key]) : User.missionPlay[key].ToString();
+            string totalCount = (User.missionQuest[key] >= 100000) ? Currency.ConvertToShort(User.missionQuest[key]) : User.missionQuest[key].ToString();
+            string progressCount = (User.missionPlay[key] >= 10000) ? Currency.ConvertToShort(User.missionPlay[key]) : User.missionPlay[key].ToString();
             mission.progressText[i].text = progressCount + "/" + totalCount;
             if (User.missionPlay[key] >= User.missionQuest[key] && !mission.completePanel[i].activeSelf)
             {
@@ -363,11 +363,11 @@ public class Mission : MonoBehaviour
         if (rewardPanel.activeSelf) rewardPanel.SetActive(false);
         if (GM.lobby != null)
         {
-            GM.lobby.addCoinList.Add((ulong)50000);
+            GM.lobby.addCoinList.Add(50000);
         }
         else if (GM.stage != null)
         {
-            GM.stage.addCoinList.Add((ulong)50000);
+            GM.stage.addCoinList.Add(50000);
         }
         User.missionPlay.Clear();
         User.missionQuest.Clear();

@@ -121,7 +121,7 @@ public class Stage : MonoBehaviour {
 
 		GM._stageUi.coinTxt.text = Currency.ConvertToString(User.coin);
 		GM._stageUi.lvTxt.text = User.level + "";
-		float fillAmount = (float)User.exp / (float)User.expNext;
+		float fillAmount = (float)User.exp / User.expNext;
 		GM._stageUi.lvGauge.fillAmount = fillAmount;
 
 		if (!string.IsNullOrEmpty(User.name))
@@ -639,7 +639,7 @@ public class Stage : MonoBehaviour {
 			Text percText = GM._stageUi.playersPanel[playerNo].transform.Find("Percent").GetComponent<Text>();
 			if (k.Value >= sum * 0.05)
 			{
-				num2 = ((double)k.Value / sum) * 100;
+				num2 = (k.Value / sum) * 100;
 				num3 += num2;
 				if (num3 >= randNum && !flag)
 				{
@@ -912,7 +912,7 @@ public class Stage : MonoBehaviour {
 		}
 		Mission.mission.isLevelUpNotiBusy = true;
 
-		float fillAmount = (float)User.exp / (float)User.expNext;
+		float fillAmount = (float)User.exp / User.expNext;
 		GM.ExpRolling(GM._stageUi.lvGauge, fillAmount);
 		addCoinList.Add((ulong)lvUpBonus);
 		lvUpBonus = 0;
@@ -984,7 +984,7 @@ public class Stage : MonoBehaviour {
 			}
 			else
 			{
-				float fillAmount = (float)User.exp / (float)User.expNext;
+				float fillAmount = (float)User.exp / User.expNext;
 				GM.ExpRolling(GM._stageUi.lvGauge, fillAmount);
 			}
 			GM.DecreaseRolling(GM._stageUi.coinTxt, betVal);
