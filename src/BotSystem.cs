@@ -282,20 +282,17 @@ public class BotSystem : MonoBehaviour
         if (playMunja == 0)
         {
             playType[idx] = "count";
-            int count = rand.Next(150, 350);
-            playCount[idx] = count;
+            playCount[idx] = rand.Next(150, 350);
         }
         else if (playMunja == 1)
         {
             playType[idx] = "time";
-            int time = rand.Next(450, 15 * 80);
-            playCount[idx] = time;
+            playCount[idx] = rand.Next(450, 15 * 80);
         }
         else if (playMunja == 2)
         {
             playType[idx] = "set";
-            int set = rand.Next(2, 5);
-            playCount[idx] = set;
+            playCount[idx] = rand.Next(2, 5);
         }
 
         spinTime[idx] = 2 + (rand.Next(0, 5) * 0.1);
@@ -589,8 +586,6 @@ public class BotSystem : MonoBehaviour
 
     private ulong AmountCalc(int idx)
     {
-        ulong winAmount = 0;
-
         // Jackpot 제외 후 심볼 붙은 갯수에 따른 페이테블 금액 가져오기.
         int setPay = 0;
         int num = 0;
@@ -646,8 +641,7 @@ public class BotSystem : MonoBehaviour
             num = 2;
         }
 
-        winAmount = (ulong)(GM.slot.setPays[setPay].pays[num] * betLineValue[idx]);
-        return winAmount;
+        return (ulong)(GM.slot.setPays[setPay].pays[num] * betLineValue[idx]);
     }
 
     public int BotLikeToUserSpecialWins(int winType)

@@ -10,22 +10,19 @@ public class Currency
     {
         CultureInfo cul = CultureInfo.CreateSpecificCulture("en-US");
         // N0 gives whole numbers with commas; for example, 1234567 becomes 1,234,567.
-        string temp = val.ToString("N0", cul);
-        return temp;
+        return val.ToString("N0", cul);
     }
 
     public static string ConvertToString(long val)
     {
         CultureInfo cul = CultureInfo.CreateSpecificCulture("en-US");
-        string temp = val.ToString("N0", cul);
-        return temp;
+        return val.ToString("N0", cul);
     }
 
     public static string ConvertToString(ulong val)
     {
         CultureInfo cul = CultureInfo.CreateSpecificCulture("en-US");
-        string temp = val.ToString("N0", cul);
-        return temp;
+        return val.ToString("N0", cul);
     }
 
     public static string ConvertToShort(double val)
