@@ -360,7 +360,7 @@ public class GM : MonoBehaviour
 
     public void Btn_NetworkErrorRetry()
     {
-        GameObject globalManager = GameObject.Find("GlobalManager").gameObject;
+        GameObject globalManager = GameObject.Find("GlobalManager");
         Destroy(globalManager);
         SceneManager.LoadScene(0);
     }

@@ -416,7 +416,7 @@ public class Stage : MonoBehaviour {
 		{
 			if (playersLikeOn[idx])
 			{
-				GM._stageUi.playersWin[idx].gameObject.SetActive(true);
+				GM._stageUi.playersWin[idx].SetActive(true);
 				playersWinType[idx] = type;
 				if (type == 2)
 				{
@@ -446,7 +446,7 @@ public class Stage : MonoBehaviour {
 				{
 					epicObj.SetActive(false);
 				}
-				GM._stageUi.playersWin[idx].gameObject.SetActive(false);
+				GM._stageUi.playersWin[idx].SetActive(false);
 				if (playersLikeCount[idx] > 0)
 				{
 					if (!GM._stageUi.playersLike[idx].activeSelf)
@@ -634,7 +634,7 @@ public class Stage : MonoBehaviour {
 		/* sortDic - accum순으로 정렬되서 5위까지 text에 출력 */
 		foreach (KeyValuePair<string, ulong> k in sortDic)
 		{
-			Text playersText = GM._stageUi.playersWheel[playerNo].transform.Find("Content").transform.Find("Text").GetComponent<Text>();
+			Text playersText = GM._stageUi.playersWheel[playerNo].transform.Find("Content").Find("Text").GetComponent<Text>();
 			Text nameText = GM._stageUi.playersPanel[playerNo].transform.Find("Name").GetComponent<Text>();
 			Text percText = GM._stageUi.playersPanel[playerNo].transform.Find("Percent").GetComponent<Text>();
 			if (k.Value >= sum * 0.05)
@@ -667,7 +667,7 @@ public class Stage : MonoBehaviour {
 		{
 			GM._stageUi.rewardResult.SetActive(true);
 		}
-		Transform wheelRoot = GM._stageUi.rewardResult.transform.Find("Wheel").transform;
+		Transform wheelRoot = GM._stageUi.rewardResult.transform.Find("Wheel");
 		MiniGame_Controller controller = wheelRoot.Find("Controller").GetComponent<MiniGame_Controller>();
 		controller.Invoke("ValidateRound", 3f);
 		Invoke("MonoPolyResultSpinWheelSound", 3f);
@@ -709,7 +709,7 @@ public class Stage : MonoBehaviour {
 		{
 			for (int i = 0; i < 4; i++)
 			{
-				if (bs.botIdx[i] == -1)			continue;;
+				if (bs.botIdx[i] == -1)			continue;
 				if (Bot.name[bs.botIdx[i]] == monopolyWinnerName)
 				{
 					profileImg.sprite = GM.gm.botProfileImgs[Bot.guestProfile[bs.botIdx[i]]];
@@ -1100,7 +1100,7 @@ public class Stage : MonoBehaviour {
 			isSkip = true;
 			soundVolumeRoutine = StartCoroutine(this.FadeOut());
 			pd = GM._stageUi.epicWinParticle.GetComponent<Paticle_Destroy>();
-			megaBigAni = pd.effect.transform.Find("MegaWin").transform.Find("BigWin").GetComponent<Animation>();
+			megaBigAni = pd.effect.transform.Find("MegaWin").Find("BigWin").GetComponent<Animation>();
 			megaBigAni["MegaBig"].speed = 5f;
 			megaAni = pd.effect.transform.Find("MegaWin").GetComponent<Animation>();
 			megaAni["Mega"].speed = 5f;
