@@ -311,7 +311,7 @@ public class Mission : MonoBehaviour
         if (Option.option.optionPanel.activeSelf)
         {
             Option.option.optionPanel.SetActive(false);
-            Option.option.trigger = (Option.option.trigger) ? false : true;
+            Option.option.trigger = !Option.option.trigger;
         }
         foreach (string key in User.missionQuest.Keys)
         {

@@ -186,7 +186,7 @@ public class Option : MonoBehaviour
         if (optionPanel.activeSelf)
         {
             optionPanel.SetActive(false);
-            trigger = trigger ? false : true;
+            trigger = !trigger;
         }
 
         if (Application.platform == RuntimePlatform.Android)
@@ -204,7 +204,7 @@ public class Option : MonoBehaviour
         if (optionPanel.activeSelf)
         {
             optionPanel.SetActive(false);
-            trigger = trigger ? false : true;
+            trigger = !trigger;
         }
 
         Application.OpenURL("mailto:" + email);
