@@ -362,7 +362,7 @@ public class GM : MonoBehaviour
     {
         GameObject globalManager = GameObject.Find("GlobalManager");
         Destroy(globalManager);
-        SceneManager.LoadScene(0);
+        SceneManager.LoadScene((int)SceneID.START);
     }
 
     public void Btn_NetworkErrorExit()
