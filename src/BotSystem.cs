@@ -270,26 +270,26 @@ public class BotSystem : MonoBehaviour
             GM._stageUi.playersReward[idx].text = Currency.ConvertToShort(Bot.coin[searchIdx]);
         }
         
-        int playMunja = 0;
+        int playTypeIdx = 0;
         if (!GM.jackpotStages.Contains(GM.slot.name))
         {
-            playMunja = 2;
+            playTypeIdx = 2;
         }
         else
         {
-            playMunja = rand.Next(0, 2);
+            playTypeIdx = rand.Next(0, 2);
         }
-        if (playMunja == 0)
+        if (playTypeIdx == 0)
         {
             playType[idx] = "count";
             playCount[idx] = rand.Next(150, 350);
         }
-        else if (playMunja == 1)
+        else if (playTypeIdx == 1)
         {
             playType[idx] = "time";
             playCount[idx] = rand.Next(450, 15 * 80);
         }
-        else if (playMunja == 2)
+        else if (playTypeIdx == 2)
         {
             playType[idx] = "set";
             playCount[idx] = rand.Next(2, 5);
@@ -539,18 +539,18 @@ public class BotSystem : MonoBehaviour
             else
             {
                 GM._stageUi.playersReward[idx].text = Currency.ConvertToShort(Bot.coin[botIdx[idx]]);
-                int betMul = GM.slot.refs.credits.betsPerLineValue;
+                int betValue = GM.slot.refs.credits.betsPerLineValue;
                 if (GM.slot.name == "TrebleDia")
                 {
-                    JackPot.tdJackPot[betMul] += winAmount / 1000;
-                    GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.tdJackPot[betMul]);
-                    GM.stage.jackpotValue = JackPot.tdJackPot[betMul];
+                    JackPot.tdJackPot[betValue] += winAmount / 1000;
+                    GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.tdJackPot[betValue]);
+                    GM.stage.jackpotValue = JackPot.tdJackPot[betValue];
                 }
                 else if (GM.slot.name == "QuickBeat")
                 {
-                    JackPot.qbJackPot[betMul] += winAmount / 1000;
-                    GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.qbJackPot[betMul]);
-                    GM.stage.jackpotValue = JackPot.qbJackPot[betMul];
+                    JackPot.qbJackPot[betValue] += winAmount / 1000;
+                    GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.qbJackPot[betValue]);
+                    GM.stage.jackpotValue = JackPot.qbJackPot[betValue];
                 }
             }
         }
@@ -648,7 +648,7 @@ public class BotSystem : MonoBehaviour
     {
         int bonus = 0;
         int forBonus = 0;
-        int brotaLike = 0;
+        int totalLike = 0;
 
         if (winType == 2)
         {
@@ -672,7 +672,7 @@ public class BotSystem : MonoBehaviour
                 {
                     GM.stage.playersLikeEffect[i] = true;
                     int likeCount = rand.Next(1, 10);
-                    brotaLike += likeCount;
+                    totalLike += likeCount;
                     Bot.sendLike[botIdx[i]] += likeCount;
                     Bot.likeBonus[botIdx[i]] += (ulong)(likeCount * forBonus * Bot.vipLevel[botIdx[i]]);
                     Bot.coin[botIdx[i]] += (ulong)(likeCount * forBonus * Bot.vipLevel[botIdx[i]]);
@@ -681,10 +681,10 @@ public class BotSystem : MonoBehaviour
             }
         }
 
-        if (brotaLike > 0)
+        if (totalLike > 0)
         {
-            bonus = brotaLike * forBonus * User.vipLevel;
-            User.receiveLike += brotaLike;
+            bonus = totalLike * forBonus * User.vipLevel;
+            User.receiveLike += totalLike;
             User.likeBonus += (ulong)bonus;
             User.SaveData();
         }
