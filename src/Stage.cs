@@ -134,15 +134,15 @@ public class Stage : MonoBehaviour {
 		{
 			if (GM.slot.name == "TrebleDia")
 			{
-				int betsIdx = GM.slot.refs.credits.betsPerLineValue;
-				GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.tdJackPot[betsIdx]);
-				jackpotValue = JackPot.tdJackPot[betsIdx];
+				int betValue = GM.slot.refs.credits.betsPerLineValue;
+				GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.tdJackPot[betValue]);
+				jackpotValue = JackPot.tdJackPot[betValue];
 			}
 			else if (GM.slot.name == "QuickBeat")
 			{
-				int betsIdx = GM.slot.refs.credits.betsPerLineValue;
-				GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.qbJackPot[betsIdx]);
-				jackpotValue = JackPot.qbJackPot[betsIdx];
+				int betValue = GM.slot.refs.credits.betsPerLineValue;
+				GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.qbJackPot[betValue]);
+				jackpotValue = JackPot.qbJackPot[betValue];
 			}
 			jackPotRollingRoutine = StartCoroutine(JackPotRolling());
 		}
@@ -629,8 +629,8 @@ public class Stage : MonoBehaviour {
 		var sortDic = from num in dic orderby num.Value descending select num;
 
 		int playerNo = 0;
-		double num2 = 0, num3 = 0;
-		bool flag = false;
+		double percent = 0, percentSum = 0;
+		bool isWinnerDrawn = false;
 		/* sortDic - accum순으로 정렬되서 5위까지 text에 출력 */
 		foreach (KeyValuePair<string, ulong> k in sortDic)
 		{
@@ -639,18 +639,18 @@ public class Stage : MonoBehaviour {
 			Text percText = GM._stageUi.playersPanel[playerNo].transform.Find("Percent").GetComponent<Text>();
 			if (k.Value >= sum * 0.05)
 			{
-				num2 = (k.Value / sum) * 100;
-				num3 += num2;
-				if (num3 >= randNum && !flag)
+				percent = (k.Value / sum) * 100;
+				percentSum += percent;
+				if (percentSum >= randNum && !isWinnerDrawn)
 				{
 					GM._stageUi.rewardResult.transform.Find("Wheel").GetComponent<PrizeWheel_MonoPoly>().winner = playerNo;
 					monopolyWinnerName = k.Key;
-					flag = true;
+					isWinnerDrawn = true;
 				}
-				GM._stageUi.playersWheel[playerNo].GetComponent<MiniGame_Reward>().Probability = (float)num2;
+				GM._stageUi.playersWheel[playerNo].GetComponent<MiniGame_Reward>().Probability = (float)percent;
 				playersText.text = k.Key;
 				nameText.text = k.Key;
-				percText.text = string.Format("{0:0.00}", num2) + "%";
+				percText.text = string.Format("{0:0.00}", percent) + "%";
 				if (!GM._stageUi.playersWheel[playerNo].activeSelf)	GM._stageUi.playersWheel[playerNo].SetActive(true);
 				if (!GM._stageUi.playersPanel[playerNo].activeSelf)	GM._stageUi.playersPanel[playerNo].SetActive(true);
 			}
@@ -941,18 +941,18 @@ public class Stage : MonoBehaviour {
 
 		if (GM.jackpotStages.Contains(GM.slot.name))
 		{
-			int betsIdx = GM.slot.refs.credits.betsPerLineValue;
+			int betValue = GM.slot.refs.credits.betsPerLineValue;
 			if (GM.slot.name == "TrebleDia")
 			{
-				JackPot.tdJackPot[betsIdx] += (winVal / 1000);
-				GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.tdJackPot[betsIdx]);
-				jackpotValue = JackPot.tdJackPot[betsIdx];
+				JackPot.tdJackPot[betValue] += (winVal / 1000);
+				GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.tdJackPot[betValue]);
+				jackpotValue = JackPot.tdJackPot[betValue];
 			}
 			else if (GM.slot.name == "QuickBeat")
 			{
-				JackPot.qbJackPot[betsIdx] += (winVal / 1000);
-				GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.qbJackPot[betsIdx]);
-				jackpotValue = JackPot.qbJackPot[betsIdx];
+				JackPot.qbJackPot[betValue] += (winVal / 1000);
+				GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.qbJackPot[betValue]);
+				jackpotValue = JackPot.qbJackPot[betValue];
 			}
 		}
 	}
@@ -1144,16 +1144,16 @@ public class Stage : MonoBehaviour {
 		GM._stageUi.totalBetText.text = Currency.ConvertToString((ulong)(GM.slot.refs.credits.betsPerLineValue * GM.slot.refs.credits.linesPlayed));
 		if (GM.jackpotStages.Contains(GM.slot.name))
 		{
-			int betsIdx = GM.slot.refs.credits.betsPerLineValue;
+			int betValue = GM.slot.refs.credits.betsPerLineValue;
 			if (GM.slot.name == "TrebleDia")
 			{
-				GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.tdJackPot[betsIdx]);
-				jackpotValue = JackPot.tdJackPot[betsIdx];
+				GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.tdJackPot[betValue]);
+				jackpotValue = JackPot.tdJackPot[betValue];
 			}
 			else if (GM.slot.name == "QuickBeat")
 			{
-				GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.qbJackPot[betsIdx]);
-				jackpotValue = JackPot.qbJackPot[betsIdx];
+				GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.qbJackPot[betValue]);
+				jackpotValue = JackPot.qbJackPot[betValue];
 			}
 		}
 	}
@@ -1188,16 +1188,16 @@ public class Stage : MonoBehaviour {
 		GM._stageUi.totalBetText.text = Currency.ConvertToString((ulong)(GM.slot.refs.credits.betsPerLineValue * GM.slot.refs.credits.linesPlayed));
 		if (GM.jackpotStages.Contains(GM.slot.name))
 		{
-			int betsIdx = GM.slot.refs.credits.betsPerLineValue;
+			int betValue = GM.slot.refs.credits.betsPerLineValue;
 			if (GM.slot.name == "TrebleDia")
 			{
-				GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.tdJackPot[betsIdx]);
-				jackpotValue = JackPot.tdJackPot[betsIdx];
+				GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.tdJackPot[betValue]);
+				jackpotValue = JackPot.tdJackPot[betValue];
 			}
 			else if (GM.slot.name == "QuickBeat")
 			{
-				GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.qbJackPot[betsIdx]);
-				jackpotValue = JackPot.qbJackPot[betsIdx];
+				GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.qbJackPot[betValue]);
+				jackpotValue = JackPot.qbJackPot[betValue];
 			}
 		}
 	}
@@ -1223,16 +1223,16 @@ public class Stage : MonoBehaviour {
 		GM._stageUi.totalBetText.text = Currency.ConvertToString((ulong)(GM.slot.refs.credits.betsPerLineValue * GM.slot.refs.credits.linesPlayed));
 		if (GM.jackpotStages.Contains(GM.slot.name))
 		{
-			int betsIdx = GM.slot.refs.credits.betsPerLineValue;
+			int betValue = GM.slot.refs.credits.betsPerLineValue;
 			if (GM.slot.name == "TrebleDia")
 			{
-				GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.tdJackPot[betsIdx]);
-				jackpotValue = JackPot.tdJackPot[betsIdx];
+				GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.tdJackPot[betValue]);
+				jackpotValue = JackPot.tdJackPot[betValue];
 			}
 			else if (GM.slot.name == "QuickBeat")
 			{
-				GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.qbJackPot[betsIdx]);
-				jackpotValue = JackPot.qbJackPot[betsIdx];
+				GM._stageUi.jackPotText.text = Currency.ConvertToString(JackPot.qbJackPot[betValue]);
+				jackpotValue = JackPot.qbJackPot[betValue];
 			}
 		}
 	}
