@@ -30,26 +30,26 @@ public class Currency
         // The suffix is picked from the length of val's text. For example, 2500000 has 7
         // characters, so it prints 2.50M, and 500 prints 0.50K. A length of 16 or more returns an
         // empty string.
-        int temp = val.ToString().Length;
-        string tempStr = string.Empty;
+        int length = val.ToString().Length;
+        string shortText = string.Empty;
 
-        if (temp >= 1 && temp < 7)
+        if (length >= 1 && length < 7)
         {
-            tempStr = string.Format("{0:0.00}", (val / 1000)) + "K";
+            shortText = string.Format("{0:0.00}", (val / 1000)) + "K";
         }
-        else if (temp >= 7 && temp < 10)
+        else if (length >= 7 && length < 10)
         {
-            tempStr = string.Format("{0:0.00}", (val / 1000 / 1000)) + "M";
+            shortText = string.Format("{0:0.00}", (val / 1000 / 1000)) + "M";
         }
-        else if (temp >= 10 && temp < 13)
+        else if (length >= 10 && length < 13)
         {
-            tempStr = string.Format("{0:0.00}", (val / 1000 / 1000 / 1000)) + "B";
+            shortText = string.Format("{0:0.00}", (val / 1000 / 1000 / 1000)) + "B";
         }
-        else if (temp >= 13 && temp < 16)
+        else if (length >= 13 && length < 16)
         {
-            tempStr = string.Format("{0:0.00}", (val / 1000 / 1000 / 1000 / 1000)) + "T";
+            shortText = string.Format("{0:0.00}", (val / 1000 / 1000 / 1000 / 1000)) + "T";
         }
 
-        return tempStr;
+        return shortText;
     }
 }
